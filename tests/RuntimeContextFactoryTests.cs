@@ -81,7 +81,7 @@ namespace Tests
                     Assert.Equal(category + "^High", msg.Label);
                     Assert.Equal((int)category, msg.AppSpecific);
                     Assert.Equal(MessagePriority.High, msg.Priority);
-                    Assert.Equal(TimeSpan.FromMinutes(7), msg.TimeToBeReceived);
+                    Assert.Equal(TimeSpan.FromMinutes(_settings.TimeToBeReceived), msg.TimeToBeReceived);
                     body = msg.Body;
                     Assert.IsType(bodyType, body);
                 }
