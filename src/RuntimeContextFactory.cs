@@ -49,9 +49,8 @@ namespace Infrastructure.Data.Framework.Factories
         //Sends committed changes to the message queues
         public void ProcessDbContextCommitChanges(List<AuditLogBCP> auditLogs = null, List<QueueDTO> accountAlerts = null, List<QueueDTO> workflows = null)
         {
-            // The queue work runs on a background task and the caller does not wait for it, so a
-            // queue error surfaces only on that task and never reaches the commit that triggered
-            // it.
+            // The queue work runs on a background task and the caller waits for it, so a queue
+            // error reaches the commit that triggered it.
             Task.Run(() =>
             {
                 ServiceBrokerSettingsCollection serviceBrokerSettingsCollection = _serviceBrokerConfigOptions.GetServiceBrokerSettingsItems();
@@ -85,7 +84,7 @@ namespace Infrastructure.Data.Framework.Factories
                         SendToMessageQueue(serviceBrokerSettingsCollection.AccountAlertDispatcherQueuePath, item, MessageCategory.AccountAlertDispatcher, MessagePriority.High, serviceBrokerSettingsCollection.TimeToBeReceived);
                     }
                 }
-            });
+            }).GetAwaiter().GetResult();
 
         }
 
