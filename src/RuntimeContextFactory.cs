@@ -101,9 +101,9 @@ namespace Infrastructure.Data.Framework.Factories
                 // deserialize the same types.
                 queue.Formatter = new BinaryMessageFormatter();
                 queue.MessageReadPropertyFilter.SetAll();
-                using (MessageQueueTransaction queueTrasaction = new MessageQueueTransaction())
+                using (MessageQueueTransaction queueTransaction = new MessageQueueTransaction())
                 {
-                    queueTrasaction.Begin();
+                    queueTransaction.Begin();
                     using (var msg = new Message(data, new BinaryMessageFormatter()))
                     {
                         // The label reads as category and priority joined by a caret, for example
@@ -116,9 +116,9 @@ namespace Infrastructure.Data.Framework.Factories
                         // TimeToBeReceived from settings is read as minutes; for example, 30 lets
                         // an unread message live for thirty minutes before the queue drops it.
                         msg.TimeToBeReceived = TimeSpan.FromMinutes(timeToBeReceived);
-                        queue.Send(msg, queueTrasaction);
+                        queue.Send(msg, queueTransaction);
                     }
-                    queueTrasaction.Commit();
+                    queueTransaction.Commit();
                 }
             }
         }
